@@ -368,7 +368,7 @@ namespace plugins
 				if(numeroNfse == null || numeroNfse.Count == 0)
 				{
 					System.Xml.XmlNodeList mensagemRetornoLote = xml.GetElementsByTagName("MensagemRetornoLote","*");
-					
+					respostaXmlString = "";
 					if(mensagemRetornoLote.Count==0){
 						respostaXmlString = "<MensagemRetorno><Codigo>E999</Codigo><Mensagem>Resposta da Prefeitura retornada vazia</Mensagem><Correcao>Verefique se os campos enviados estão com o número corretos de caracteres a ser enviados!</Correcao></MensagemRetorno>";
 					}
