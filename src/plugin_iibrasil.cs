@@ -669,7 +669,7 @@ namespace plugins
 				nfseDest.ValoresNfse.BaseCalculoSpecified = false;//Convert
 				nfseDest.ValoresNfse.AliquotaSpecified = false;//Convert
 				nfseDest.ValoresNfse.ValorIssSpecified = false;//Convert
-				nfseDest.ValoresNfse.ValorLiquidoNfse = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorServicos - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorPisSpecified ? 0 : nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorPis) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCofinsSpecified ? 0 : nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCofins) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorInssSpecified ? 0 : nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorInss) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorIrSpecified ? 0 : nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorIr) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCsllSpecified ? 0 : nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCsll);
+				nfseDest.ValoresNfse.ValorLiquidoNfse = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorServicos - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorPisSpecified ? nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorPis : 0) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCofinsSpecified ? nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCofins : 0) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorInssSpecified ? nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorInss : 0) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorIrSpecified ? nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorIr : 0) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCsllSpecified ? nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCsll : 0);
 			}
 			
 			nfseDest.ValorCreditoSpecified = false;//Convert
@@ -770,8 +770,8 @@ namespace plugins
 				
 				infDest.Prestador.CpfCnpj = new nfsetipos.tcCpfCnpj();//Convert 
 				
-				infDest.Prestador.CpfCnpj.ItemElementName = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.IdentificacaoTomador.CpfCnpj.ItemElementName == nfse_iibrasil.ItemChoiceType.Cnpj ? nfsetipos.ItemChoiceType.Cnpj : nfsetipos.ItemChoiceType.Cpf;
-				infDest.Prestador.CpfCnpj.Item = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.IdentificacaoTomador.CpfCnpj.Item;
+				infDest.Prestador.CpfCnpj.ItemElementName = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Prestador.CpfCnpj.ItemElementName == nfse_iibrasil.ItemChoiceType.Cnpj ? nfsetipos.ItemChoiceType.Cnpj : nfsetipos.ItemChoiceType.Cpf;
+				infDest.Prestador.CpfCnpj.Item = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Prestador.CpfCnpj.Item;
 				
 				infDest.Prestador.InscricaoMunicipal = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Prestador.InscricaoMunicipal;//Convert 
 			}
@@ -792,6 +792,7 @@ namespace plugins
 				if(nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico != null)
 				{
 					nfse_iibrasil.tcEndereco enderecoOrig = (nfse_iibrasil.tcEndereco)nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.Item;
+					infDest.Tomador.Endereco = new nfsetipos.tcEndereco();
 					infDest.Tomador.Endereco.Endereco = enderecoOrig.Endereco;//Convert 
 					infDest.Tomador.Endereco.Numero = enderecoOrig.Numero;//Convert 
 					infDest.Tomador.Endereco.Complemento = enderecoOrig.Complemento;//Convert 
