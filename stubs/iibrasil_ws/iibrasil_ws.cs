@@ -72,23 +72,26 @@ namespace iibrasil_ws
 			string serie = Texto(dados, "Serie");
 			string rps = Parte(dados, "Rps");
 			
+			string chaveRps = cnpj + "." + numero + "." + serie;
+			string conteudo;
 			if (!IntegridadeConfere(dados, cnpj, rps))
 			{
-				return "<GerarNfseResposta xmlns=\"" + NAMESPACE + "\">" + MensagemRetorno("E160", "Integridade inválida", "Calcule a Integridade com a chave do prestador") + "</GerarNfseResposta>";
+				conteudo = MensagemRetorno("E160", "Integridade inválida", "Calcule a Integridade com a chave do prestador");
 			}
-			string chaveRps = cnpj + "." + numero + "." + serie;
-			if (notas.ContainsKey(chaveRps))
+			else if (notas.ContainsKey(chaveRps))
 			{
-				return "<GerarNfseResposta xmlns=\"" + NAMESPACE + "\">" + MensagemRetorno("E10", "RPS " + numero + " série " + serie + " já informado", "Envie um RPS de outro número") + "</GerarNfseResposta>";
+				conteudo = MensagemRetorno("E10", "RPS " + numero + " série " + serie + " já informado", "Envie um RPS de outro número");
 			}
-			
-			int numeroNfse;
-			ultimaNfse.TryGetValue(cnpj, out numeroNfse);
-			ultimaNfse[cnpj] = ++numeroNfse;
-			string codigoVerificacao = Sha512(cnpj + numeroNfse + rps).Substring(0, 9).ToUpper();
-			notas[chaveRps] = new string[] { numeroNfse.ToString(), codigoVerificacao, numero, serie };
-			
-			return "<GerarNfseResposta xmlns=\"" + NAMESPACE + "\">" + InformacoesNfse(notas[chaveRps]) + "</GerarNfseResposta>";
+			else
+			{
+				int numeroNfse;
+				ultimaNfse.TryGetValue(cnpj, out numeroNfse);
+				ultimaNfse[cnpj] = ++numeroNfse;
+				string codigoVerificacao = Sha512(cnpj + numeroNfse + rps).Substring(0, 9).ToUpper();
+				notas[chaveRps] = new string[] { numeroNfse.ToString(), codigoVerificacao, numero, serie };
+				conteudo = InformacoesNfse(notas[chaveRps]);
+			}
+			return "<GerarNfseResposta xmlns=\"" + NAMESPACE + "\">" + conteudo + "</GerarNfseResposta>";
 		}
 		
 		string ConsultarNfsePorRps(XmlDocument dados)
