@@ -500,7 +500,7 @@ namespace plugins
 			
 			valoresDest.Aliquota = decimal.Parse(valoresOrig.Aliquota.ToString("########0.00"));
 			
-			if(servicoDest.ResponsavelRetencao == 0) { servicoDest.ResponsavelRetencao = 1; servicoDest.ResponsavelRetencaoSpecified = true; }else{servicoDest.ResponsavelRetencaoSpecified = servicoDest.ResponsavelRetencaoSpecified; servicoDest.ResponsavelRetencao = servicoDest.ResponsavelRetencao; }
+			if(servicoOrig.ResponsavelRetencao == 0) { servicoDest.ResponsavelRetencao = 1; servicoDest.ResponsavelRetencaoSpecified = true; }else{servicoDest.ResponsavelRetencaoSpecified = servicoOrig.ResponsavelRetencaoSpecified; servicoDest.ResponsavelRetencao = servicoOrig.ResponsavelRetencao; }
 			servicoDest.ItemListaServico = RetornItemLista(servicoOrig.ItemListaServico); //Aqui eu tenho que converter a string de uma enum com numeros no padrão que eu preciso
 			servicoDest.CodigoTributacaoMunicipio = servicoOrig.CodigoTributacaoMunicipio;
 			servicoDest.Discriminacao = servicoOrig.Discriminacao;
@@ -750,7 +750,7 @@ namespace plugins
 			}
 			
 			servicoDest.ResponsavelRetencaoSpecified = false;//Convert 
-			servicoDest.ItemListaServico = servicoOrig.ItemListaServico.ToString();//Convert 
+			servicoDest.ItemListaServico = servicoOrig.ItemListaServico.ToString().Substring(4).Insert(2, ".");//Convert 
 			servicoDest.CodigoCnaeSpecified = servicoOrig.CodigoCnaeSpecified;//Convert 
 			servicoDest.CodigoCnae = servicoOrig.CodigoCnae;//Convert 
 			servicoDest.CodigoTributacaoMunicipio = servicoOrig.CodigoTributacaoMunicipio;//Convert 
@@ -789,7 +789,7 @@ namespace plugins
 				
 				infDest.Tomador.RazaoSocial = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.RazaoSocial;//Convert 
 				
-				if(nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico != null)
+				if(nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.Item != null)
 				{
 					nfse_iibrasil.tcEndereco enderecoOrig = (nfse_iibrasil.tcEndereco)nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.Item;
 					infDest.Tomador.Endereco = new nfsetipos.tcEndereco();

@@ -14,10 +14,9 @@ namespace tests
 			return new plugins.plugin_iibrasil().ConverteConsultarNfseRpsResposta(resposta);
 		}
 		
-		[Fact]
-		public void ConverteACompNfse()
+		static nfsetipos.tcInfNfse ConverteCompNfse(string tomador)
 		{
-			nfsetipos.tcInfNfse nfse = ((nfsetipos.tcCompNfse)Converte("<CompNfse><Nfse><InfNfse>" +
+			return ((nfsetipos.tcCompNfse)Converte("<CompNfse><Nfse><InfNfse>" +
 				"<Numero>7</Numero><CodigoVerificacao>ABC123</CodigoVerificacao><DataEmissao>2026-12-13T10:00:00</DataEmissao>" +
 				"<PrestadorServico><Endereco><CodigoMunicipio>3526902</CodigoMunicipio><Uf>SP</Uf><Cep>13480000</Cep></Endereco></PrestadorServico>" +
 				"<DeclaracaoPrestacaoServico><InfDeclaracaoPrestacaoServico>" +
@@ -26,9 +25,15 @@ namespace tests
 				"<Servico><Valores><ValorServicos>1000</ValorServicos><ValorPis>6.50</ValorPis><ValorCofins>30</ValorCofins></Valores>" +
 				"<IssRetido>2</IssRetido><ItemListaServico>01.07</ItemListaServico><Discriminacao>Suporte</Discriminacao><CodigoMunicipio>3526902</CodigoMunicipio></Servico>" +
 				"<Prestador><CpfCnpj><Cnpj>11222333000181</Cnpj></CpfCnpj></Prestador>" +
-				"<TomadorServico><IdentificacaoTomador><CpfCnpj><Cnpj>44555666000172</Cnpj></CpfCnpj></IdentificacaoTomador>" +
-				"<Endereco><Endereco>Rua Barão de Campinas</Endereco><CodigoMunicipio>3526902</CodigoMunicipio><Uf>SP</Uf><Cep>13480000</Cep></Endereco></TomadorServico>" +
+				"<TomadorServico><IdentificacaoTomador><CpfCnpj><Cnpj>44555666000172</Cnpj></CpfCnpj></IdentificacaoTomador>" + tomador + "</TomadorServico>" +
 				"</InfDeclaracaoPrestacaoServico></DeclaracaoPrestacaoServico></InfNfse></Nfse></CompNfse>").Item).Nfse.InfNfse;
+		}
+		
+		[Fact]
+		public void ConverteACompNfse()
+		{
+			nfsetipos.tcInfNfse nfse = ConverteCompNfse(
+				"<Endereco><Endereco>Rua Barão de Campinas</Endereco><CodigoMunicipio>3526902</CodigoMunicipio><Uf>SP</Uf><Cep>13480000</Cep></Endereco>");
 			
 			Assert.Equal("7", nfse.Numero);
 			Assert.Equal("ABC123", nfse.CodigoVerificacao);
@@ -38,6 +43,16 @@ namespace tests
 			Assert.Equal("Rua Barão de Campinas", tomador.Endereco.Endereco);
 			Assert.Equal("SP", tomador.Endereco.Uf);
 			Assert.Equal(963.50m, nfse.ValoresNfse.ValorLiquidoNfse);
+			Assert.Equal("01.07", nfse.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.ItemListaServico);
+		}
+		
+		[Fact]
+		public void ConverteUmTomadorSemEndereco()
+		{
+			nfsetipos.tcDadosTomador tomador = ConverteCompNfse("<RazaoSocial>Cliente Exemplo Ltda</RazaoSocial>").DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Tomador;
+			
+			Assert.Equal("44555666000172", tomador.IdentificacaoTomador.CpfCnpj.Item);
+			Assert.Null(tomador.Endereco);
 		}
 		
 		[Fact]

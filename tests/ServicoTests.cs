@@ -55,13 +55,15 @@ namespace tests
 			}
 		}
 		
-		string EnviarLoteRps(string numero, string cnpj = "11222333000181", string discriminacao = "Suporte técnico")
+		string EnviarLoteRps(string numero, string cnpj = "11222333000181", string discriminacao = "Suporte técnico", sbyte responsavelRetencao = 0)
 		{
 			nfsetipos.BeltaroEnviarLoteRpsEnvio envio = Le<nfsetipos.BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml");
 			nfsetipos.tcInfDeclaracaoPrestacaoServico rps = envio.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico;
 			rps.Rps.IdentificacaoRps.Numero = numero;
 			rps.Prestador.CpfCnpj.Item = envio.EnviarLoteRpsEnvio.LoteRps.CpfCnpj.Item = cnpj;
 			rps.Servico.Discriminacao = discriminacao;
+			rps.Servico.ResponsavelRetencao = responsavelRetencao;
+			rps.Servico.ResponsavelRetencaoSpecified = responsavelRetencao != 0;
 			string resposta = "";
 			plugin.BeltaroEnviarLoteRps(envio, url, null, ref resposta);
 			return resposta;
@@ -125,6 +127,21 @@ namespace tests
 		{
 			Assert.Contains("<ListaMensagemRetorno><MensagemRetorno><Codigo>L18</Codigo>", ConsultarNfseRps("50"));
 			Assert.Contains("<Situacao>3</Situacao><ListaMensagemRetorno><MensagemRetorno><Codigo>L18</Codigo>", ConsultarLoteRps("50.A"));
+		}
+		
+		static string UltimoXmlConvertido()
+		{
+			string log = File.ReadAllText(Log.ARQUIVO);
+			return log.Substring(log.LastIndexOf("xml convertido"));
+		}
+		
+		[Fact]
+		public void ResponsavelRetencaoDoIntegradorSegueNoEnvio()
+		{
+			EnviarLoteRps("70", responsavelRetencao: 2);
+			Assert.Contains("<ResponsavelRetencao>2</ResponsavelRetencao>", UltimoXmlConvertido());
+			EnviarLoteRps("71");
+			Assert.Contains("<ResponsavelRetencao>1</ResponsavelRetencao>", UltimoXmlConvertido());
 		}
 		
 		[Fact]
