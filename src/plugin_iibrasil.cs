@@ -159,7 +159,7 @@ namespace plugins
 					respostaXmlString = "";
 					foreach(System.Xml.XmlNode no in mensagemRetorno)
 					{
-						respostaXmlString += "<MensagemRetorno><Codigo>"+no.ChildNodes.Item(0).InnerText+"</Codigo><Mensagem>"+no.ChildNodes.Item(1).InnerText+"</Mensagem><Correcao>"+no.ChildNodes.Item(2).InnerText+"</Correcao></MensagemRetorno>";
+						respostaXmlString += "<MensagemRetorno><Codigo>"+no.ChildNodes.Item(0).InnerText+"</Codigo><Mensagem>"+no.ChildNodes.Item(1).InnerText+"</Mensagem>"+(no.ChildNodes.Count > 2 ? "<Correcao>"+no.ChildNodes.Item(2).InnerText+"</Correcao>" : "")+"</MensagemRetorno>";
 					}
 					resposta =	"<?xml version=\"1.0\" encoding=\"UTF-8\"?>"+
 								"<EnviarLoteRpsResposta xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns=\"http://www.abrasf.org.br/nfse.xsd\">"+
@@ -323,12 +323,13 @@ namespace plugins
 			System.Xml.XmlNodeList codigoVerificacao = xml.GetElementsByTagName("CodigoVerificacao", "*");
 			System.Xml.XmlNodeList IdentificacaoRps = xml.GetElementsByTagName("IdentificacaoRps", "*");
 			
-			string chaveRps = envio.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.Item+"."+numeroRps[0].InnerText+"."+serieRps[0].InnerText;
+			string chaveRps = envio.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.Item+"."+envio.ConsultarNfseRpsEnvio.IdentificacaoRps.Numero+"."+envio.ConsultarNfseRpsEnvio.IdentificacaoRps.Serie;
 			string dataEmissao = System.DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
 
 			try{
 				StreamReader reader = new StreamReader("lotes\\"+chaveRps);
 				dataEmissao = reader.ReadLine();
+				reader.Close();
 			}catch(Exception ex){
 				Log.WriteLine("Erro: "+ex.Message+" Não foi possível consultar a data da emissão, foram adicionadas data e hora atuais!");
 			}
@@ -557,7 +558,7 @@ namespace plugins
 				
 				int contagem =0 ;
 				
-				if(tomOrig.Contato.Telefone == null && tomOrig.Contato.Email == null){
+				if(tomOrig.Contato == null || (tomOrig.Contato.Telefone == null && tomOrig.Contato.Email == null)){
 				}else if(tomOrig.Contato.Telefone != null && tomOrig.Contato.Email != null){
 					contagem = 2;
 				}else{
@@ -1275,7 +1276,7 @@ namespace plugins
                 case "40.01":
                     return nfse_iibrasil.tsItemListaServico.Item4001;
 				default:
-					return nfse_iibrasil.tsItemListaServico.Item0101;
+					throw new ArgumentException("Item da lista de serviço "+itemlista+" não consta na lista do iiBrasil");
 			}
 			
 			

@@ -55,7 +55,7 @@ namespace tests
 			}
 		}
 		
-		string EnviarLoteRps(string numero, string cnpj = "11222333000181", string discriminacao = "Suporte técnico", sbyte responsavelRetencao = 0)
+		string EnviarLoteRps(string numero, string cnpj = "11222333000181", string discriminacao = "Suporte técnico", sbyte responsavelRetencao = 0, Action<nfsetipos.tcInfDeclaracaoPrestacaoServico> altera = null)
 		{
 			nfsetipos.BeltaroEnviarLoteRpsEnvio envio = Le<nfsetipos.BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml");
 			nfsetipos.tcInfDeclaracaoPrestacaoServico rps = envio.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico;
@@ -64,15 +64,17 @@ namespace tests
 			rps.Servico.Discriminacao = discriminacao;
 			rps.Servico.ResponsavelRetencao = responsavelRetencao;
 			rps.Servico.ResponsavelRetencaoSpecified = responsavelRetencao != 0;
+			if (altera != null) altera(rps);
 			string resposta = "";
 			plugin.BeltaroEnviarLoteRps(envio, url, null, ref resposta);
 			return resposta;
 		}
 		
-		string ConsultarNfseRps(string numero)
+		string ConsultarNfseRps(string numero, string cnpj = "11222333000181")
 		{
 			nfsetipos.BeltaroConsultarNfseRpsEnvio envio = Le<nfsetipos.BeltaroConsultarNfseRpsEnvio>("ConsultarNfseRps.xml");
 			envio.ConsultarNfseRpsEnvio.IdentificacaoRps.Numero = numero;
+			envio.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.Item = cnpj;
 			string resposta = "";
 			plugin.BeltaroConsultarNfseRps(envio, url, null, ref resposta);
 			return resposta;
@@ -119,7 +121,8 @@ namespace tests
 		{
 			EnviarLoteRps("40");
 			Assert.Contains("<ListaMensagemRetorno><MensagemRetorno><Codigo>E10</Codigo>", EnviarLoteRps("40"));
-			Assert.Contains("<ListaMensagemRetorno><MensagemRetorno><Codigo>E160</Codigo>", EnviarLoteRps("41", "99888777000166"));
+			Assert.Contains("<ListaMensagemRetorno><MensagemRetorno><Codigo>E160</Codigo><Mensagem>Integridade inválida</Mensagem></MensagemRetorno>", EnviarLoteRps("41", "99888777000166"));
+			Assert.Contains("<ListaMensagemRetorno><MensagemRetorno><Codigo>E160</Codigo><Mensagem>Integridade inválida</Mensagem>", ConsultarNfseRps("41", "99888777000166"));
 		}
 		
 		[Fact]
@@ -142,6 +145,21 @@ namespace tests
 			Assert.Contains("<ResponsavelRetencao>2</ResponsavelRetencao>", UltimoXmlConvertido());
 			EnviarLoteRps("71");
 			Assert.Contains("<ResponsavelRetencao>1</ResponsavelRetencao>", UltimoXmlConvertido());
+		}
+		
+		[Fact]
+		public void TomadorSemContatoEnviadoSemContato()
+		{
+			Assert.Contains("<Protocolo>80.A</Protocolo>", EnviarLoteRps("80", altera: rps => rps.Tomador.Contato = null));
+			Assert.DoesNotContain("<Contato>", UltimoXmlConvertido());
+		}
+		
+		[Fact]
+		public void ItemForaDaListaDoIiBrasilRecusadoAntesDoEnvio()
+		{
+			Exception erro = Assert.Throws<ArgumentException>(() => EnviarLoteRps("90", altera: rps => rps.Servico.ItemListaServico = "01.09"));
+			Assert.Contains("01.09", erro.Message);
+			Assert.Contains("<Codigo>L18</Codigo>", ConsultarNfseRps("90"));
 		}
 		
 		[Fact]

@@ -1,6 +1,7 @@
 // Replaces iiBrasil's NFS-e web service for trying and testing the plug-in: a SOAP server on HttpListener that answers
 // GerarNfse and ConsultarNfsePorRps, checks each request's Integridade with the taxpayer's key from configurador.ini
-// (CNPJ=chave a line) and keeps the notes it issues in memory while it runs.
+// (CNPJ=chave a line) and keeps the notes it issues in memory while it runs. Its Integridade refusals leave out the optional
+// parts, as a service may: Correcao on GerarNfse, the RPS's NumeroRps and SerieRps on ConsultarNfsePorRps.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,7 +77,7 @@ namespace iibrasil_ws
 			string conteudo;
 			if (!IntegridadeConfere(dados, cnpj, rps))
 			{
-				conteudo = MensagemRetorno("E160", "Integridade inválida", "Calcule a Integridade com a chave do prestador");
+				conteudo = MensagemRetorno("E160", "Integridade inválida", null);
 			}
 			else if (notas.ContainsKey(chaveRps))
 			{
@@ -108,14 +109,14 @@ namespace iibrasil_ws
 			}
 			else if (!notas.TryGetValue(cnpj + "." + numero + "." + serie, out nota))
 			{
-				erro = "<Codigo>L18</Codigo><Mensagem>RPS " + numero + " série " + serie + " não encontrado</Mensagem>";
+				erro = "<NumeroRps>" + SecurityElement.Escape(numero) + "</NumeroRps><SerieRps>" + SecurityElement.Escape(serie) + "</SerieRps>" +
+					"<Codigo>L18</Codigo><Mensagem>RPS " + numero + " série " + serie + " não encontrado</Mensagem>";
 			}
 			else
 			{
 				return "<ConsultarNfseRpsResposta xmlns=\"" + NAMESPACE + "\">" + InformacoesNfse(nota) + "</ConsultarNfseRpsResposta>";
 			}
-			return "<ConsultarNfseRpsResposta xmlns=\"" + NAMESPACE + "\"><ListaMensagemRetornoLote><MensagemRetornoLote>" +
-				"<NumeroRps>" + SecurityElement.Escape(numero) + "</NumeroRps><SerieRps>" + SecurityElement.Escape(serie) + "</SerieRps>" + erro +
+			return "<ConsultarNfseRpsResposta xmlns=\"" + NAMESPACE + "\"><ListaMensagemRetornoLote><MensagemRetornoLote>" + erro +
 				"</MensagemRetornoLote></ListaMensagemRetornoLote></ConsultarNfseRpsResposta>";
 		}
 		
@@ -156,7 +157,7 @@ namespace iibrasil_ws
 		static string MensagemRetorno(string codigo, string mensagem, string correcao)
 		{
 			return "<ListaMensagemRetorno><MensagemRetorno><Codigo>" + codigo + "</Codigo><Mensagem>" + SecurityElement.Escape(mensagem) +
-				"</Mensagem><Correcao>" + correcao + "</Correcao></MensagemRetorno></ListaMensagemRetorno>";
+				"</Mensagem>" + (correcao == null ? "" : "<Correcao>" + correcao + "</Correcao>") + "</MensagemRetorno></ListaMensagemRetorno>";
 		}
 	}
 }
