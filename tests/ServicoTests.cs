@@ -55,15 +55,12 @@ namespace tests
 			}
 		}
 		
-		string EnviarLoteRps(string numero, string cnpj = "11222333000181", string discriminacao = "Suporte técnico", sbyte responsavelRetencao = 0, Action<nfsetipos.tcInfDeclaracaoPrestacaoServico> altera = null)
+		string EnviarLoteRps(string numero, string cnpj = "11222333000181", Action<nfsetipos.tcInfDeclaracaoPrestacaoServico> altera = null)
 		{
 			nfsetipos.BeltaroEnviarLoteRpsEnvio envio = Le<nfsetipos.BeltaroEnviarLoteRpsEnvio>("EnviarLoteRps.xml");
 			nfsetipos.tcInfDeclaracaoPrestacaoServico rps = envio.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico;
 			rps.Rps.IdentificacaoRps.Numero = numero;
 			rps.Prestador.CpfCnpj.Item = envio.EnviarLoteRpsEnvio.LoteRps.CpfCnpj.Item = cnpj;
-			rps.Servico.Discriminacao = discriminacao;
-			rps.Servico.ResponsavelRetencao = responsavelRetencao;
-			rps.Servico.ResponsavelRetencaoSpecified = responsavelRetencao != 0;
 			if (altera != null) altera(rps);
 			string resposta = "";
 			plugin.BeltaroEnviarLoteRps(envio, url, null, ref resposta);
@@ -141,7 +138,7 @@ namespace tests
 		[Fact]
 		public void ResponsavelRetencaoDoIntegradorSegueNoEnvio()
 		{
-			EnviarLoteRps("70", responsavelRetencao: 2);
+			EnviarLoteRps("70", altera: rps => { rps.Servico.ResponsavelRetencao = 2; rps.Servico.ResponsavelRetencaoSpecified = true; });
 			Assert.Contains("<ResponsavelRetencao>2</ResponsavelRetencao>", UltimoXmlConvertido());
 			EnviarLoteRps("71");
 			Assert.Contains("<ResponsavelRetencao>1</ResponsavelRetencao>", UltimoXmlConvertido());
@@ -165,7 +162,7 @@ namespace tests
 		[Fact]
 		public void DiscriminacaoVaziaRecusadaPeloSchemaAntesDoEnvio()
 		{
-			Exception erro = Assert.Throws<Exception>(() => EnviarLoteRps("60", discriminacao: ""));
+			Exception erro = Assert.Throws<Exception>(() => EnviarLoteRps("60", altera: rps => rps.Servico.Discriminacao = ""));
 			Assert.Contains("Discriminacao", erro.Message);
 			Assert.Contains("<Codigo>L18</Codigo>", ConsultarNfseRps("60"));
 		}

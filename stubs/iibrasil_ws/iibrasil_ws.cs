@@ -109,8 +109,7 @@ namespace iibrasil_ws
 			}
 			else if (!notas.TryGetValue(cnpj + "." + numero + "." + serie, out nota))
 			{
-				erro = "<NumeroRps>" + SecurityElement.Escape(numero) + "</NumeroRps><SerieRps>" + SecurityElement.Escape(serie) + "</SerieRps>" +
-					"<Codigo>L18</Codigo><Mensagem>RPS " + numero + " série " + serie + " não encontrado</Mensagem>";
+				erro = Rps(numero, serie) + "<Codigo>L18</Codigo><Mensagem>RPS " + numero + " série " + serie + " não encontrado</Mensagem>";
 			}
 			else
 			{
@@ -151,7 +150,12 @@ namespace iibrasil_ws
 		static string InformacoesNfse(string[] nota)
 		{
 			return "<InformacoesNfse><NumeroNfse>" + nota[0] + "</NumeroNfse><CodigoVerificacao>" + nota[1] + "</CodigoVerificacao>" +
-				"<NumeroRps>" + SecurityElement.Escape(nota[2]) + "</NumeroRps><SerieRps>" + SecurityElement.Escape(nota[3]) + "</SerieRps></InformacoesNfse>";
+				Rps(nota[2], nota[3]) + "</InformacoesNfse>";
+		}
+		
+		static string Rps(string numero, string serie)
+		{
+			return "<NumeroRps>" + SecurityElement.Escape(numero) + "</NumeroRps><SerieRps>" + SecurityElement.Escape(serie) + "</SerieRps>";
 		}
 		
 		static string MensagemRetorno(string codigo, string mensagem, string correcao)
