@@ -212,8 +212,8 @@ namespace plugins
 			}else{
 				novoEnvioConsultarNfseRps.ConsultarNfseRpsEnvio.IdentificacaoRps.Tipo = 1;
 			}
-			novoEnvioConsultarNfseRps.ConsultarNfseRpsEnvio.Prestador = new nfsetipos.tcIdentificacaoPrestador();//Convert 
-			novoEnvioConsultarNfseRps.ConsultarNfseRpsEnvio.Prestador.CpfCnpj = new nfsetipos.tcCpfCnpj();//Convert 
+			novoEnvioConsultarNfseRps.ConsultarNfseRpsEnvio.Prestador = new nfsetipos.tcIdentificacaoPrestador();
+			novoEnvioConsultarNfseRps.ConsultarNfseRpsEnvio.Prestador.CpfCnpj = new nfsetipos.tcCpfCnpj();
 			novoEnvioConsultarNfseRps.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.Item = envio.ConsultarLoteRpsEnvio.Prestador.CpfCnpj.Item;
 			novoEnvioConsultarNfseRps.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.ItemElementName = envio.ConsultarLoteRpsEnvio.Prestador.CpfCnpj.ItemElementName;
 			novoEnvioConsultarNfseRps.ConsultarNfseRpsEnvio.Prestador.InscricaoMunicipal = envio.ConsultarLoteRpsEnvio.Prestador.InscricaoMunicipal;
@@ -661,42 +661,42 @@ namespace plugins
 			nfseDest.Numero = nfseOrig.Numero;
 			nfseDest.CodigoVerificacao = nfseOrig.CodigoVerificacao;
 			nfseDest.DataEmissao = nfseOrig.DataEmissao;
-			nfseDest.NfseSubstituida = null;//Convert
+			nfseDest.NfseSubstituida = null;
 			nfseDest.OutrasInformacoes = null;
 			
 			if (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico != null && nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores != null)
 			{
-				nfseDest.ValoresNfse = new nfsetipos.tcValoresNfse();//Convert 
-				nfseDest.ValoresNfse.BaseCalculoSpecified = false;//Convert
-				nfseDest.ValoresNfse.AliquotaSpecified = false;//Convert
-				nfseDest.ValoresNfse.ValorIssSpecified = false;//Convert
+				nfseDest.ValoresNfse = new nfsetipos.tcValoresNfse();
+				nfseDest.ValoresNfse.BaseCalculoSpecified = false;
+				nfseDest.ValoresNfse.AliquotaSpecified = false;
+				nfseDest.ValoresNfse.ValorIssSpecified = false;
 				nfseDest.ValoresNfse.ValorLiquidoNfse = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorServicos - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorPisSpecified ? nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorPis : 0) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCofinsSpecified ? nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCofins : 0) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorInssSpecified ? nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorInss : 0) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorIrSpecified ? nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorIr : 0) - (nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCsllSpecified ? nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico.Valores.ValorCsll : 0);
 			}
 			
-			nfseDest.ValorCreditoSpecified = false;//Convert
+			nfseDest.ValorCreditoSpecified = false;
 			
 			if (nfseOrig.PrestadorServico != null && nfseOrig.PrestadorServico.Endereco != null)
 			{
-				nfseDest.EnderecoPrestadorServico = new nfsetipos.tcEndereco();//Convert 
-				nfseDest.EnderecoPrestadorServico.Endereco = nfseOrig.PrestadorServico.Endereco.Endereco;//Convert 
-				nfseDest.EnderecoPrestadorServico.Numero = nfseOrig.PrestadorServico.Endereco.Numero;//Convert 
-				nfseDest.EnderecoPrestadorServico.Complemento = nfseOrig.PrestadorServico.Endereco.Complemento;//Convert 
-				nfseDest.EnderecoPrestadorServico.Bairro = nfseOrig.PrestadorServico.Endereco.Bairro;//Convert 
-				nfseDest.EnderecoPrestadorServico.CodigoMunicipio = nfseOrig.PrestadorServico.Endereco.CodigoMunicipio;//Convert 
-				nfseDest.EnderecoPrestadorServico.Uf = nfseOrig.PrestadorServico.Endereco.Uf.ToString();//Convert
-				nfseDest.EnderecoPrestadorServico.CodigoPaisSpecified = false;//Convert
-				nfseDest.EnderecoPrestadorServico.Cep = nfseOrig.PrestadorServico.Endereco.Cep.ToString();//Convert
+				nfseDest.EnderecoPrestadorServico = new nfsetipos.tcEndereco();
+				nfseDest.EnderecoPrestadorServico.Endereco = nfseOrig.PrestadorServico.Endereco.Endereco;
+				nfseDest.EnderecoPrestadorServico.Numero = nfseOrig.PrestadorServico.Endereco.Numero;
+				nfseDest.EnderecoPrestadorServico.Complemento = nfseOrig.PrestadorServico.Endereco.Complemento;
+				nfseDest.EnderecoPrestadorServico.Bairro = nfseOrig.PrestadorServico.Endereco.Bairro;
+				nfseDest.EnderecoPrestadorServico.CodigoMunicipio = nfseOrig.PrestadorServico.Endereco.CodigoMunicipio;
+				nfseDest.EnderecoPrestadorServico.Uf = nfseOrig.PrestadorServico.Endereco.Uf.ToString();
+				nfseDest.EnderecoPrestadorServico.CodigoPaisSpecified = false;
+				nfseDest.EnderecoPrestadorServico.Cep = nfseOrig.PrestadorServico.Endereco.Cep.ToString();
 			}
 			if (nfseOrig.OrgaoGerador != null)
 			{
-				nfseDest.OrgaoGerador = new nfsetipos.tcIdentificacaoOrgaoGerador();//Convert 
-				nfseDest.OrgaoGerador.CodigoMunicipio = nfseOrig.OrgaoGerador.CodigoMunicipio;//Convert 
+				nfseDest.OrgaoGerador = new nfsetipos.tcIdentificacaoOrgaoGerador();
+				nfseDest.OrgaoGerador.CodigoMunicipio = nfseOrig.OrgaoGerador.CodigoMunicipio;
 				nfseDest.OrgaoGerador.Uf = nfseOrig.OrgaoGerador.Uf.ToString();
 			}
 			
 			
 			nfseDest.DeclaracaoPrestacaoServico = new nfsetipos.tcDeclaracaoPrestacaoServico();
-			nfseDest.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico = new nfsetipos.tcInfDeclaracaoPrestacaoServico();//Convert 
+			nfseDest.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico = new nfsetipos.tcInfDeclaracaoPrestacaoServico();
 			
 			nfsetipos.tcInfDeclaracaoPrestacaoServico infDest = nfseDest.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico;
 			
@@ -707,7 +707,7 @@ namespace plugins
 			
 			if(nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Rps.IdentificacaoRps != null)
 			{
-				infDest.Rps.IdentificacaoRps = new nfsetipos.tcIdentificacaoRps();//Convert 
+				infDest.Rps.IdentificacaoRps = new nfsetipos.tcIdentificacaoRps();
 				
 				infDest.Rps.IdentificacaoRps.Numero = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Rps.IdentificacaoRps.Numero;
 				infDest.Rps.IdentificacaoRps.Serie = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Rps.IdentificacaoRps.Serie;
@@ -716,93 +716,93 @@ namespace plugins
 			
 			infDest.Rps.DataEmissao = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Rps.DataEmissao;
 					
-			infDest.Rps.Status = 1;//Convert				
+			infDest.Rps.Status = 1;
 			
-			infDest.Rps.RpsSubstituido = null;//Convert
+			infDest.Rps.RpsSubstituido = null;
 			
 			
 			infDest.Competencia = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Competencia;
 			
-			infDest.Servico = new nfsetipos.tcDadosServico();//Convert 
+			infDest.Servico = new nfsetipos.tcDadosServico();
 			
 			nfse_iibrasil.tcDadosServico servicoOrig = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Servico;
 			nfsetipos.tcDadosServico servicoDest = infDest.Servico;
 			
 			if(servicoOrig.Valores != null)
 			{
-				infDest.Servico.Valores = new nfsetipos.tcValoresDeclaracaoServico();//Convert 
+				infDest.Servico.Valores = new nfsetipos.tcValoresDeclaracaoServico();
 				
 				nfse_iibrasil.tcValoresDeclaracaoServico valoresOrig = servicoOrig.Valores;
 				nfsetipos.tcValoresDeclaracaoServico valoresDest = servicoDest.Valores;
 				
-				valoresDest.ValorServicos = valoresOrig.ValorServicos;//Convert 
-				valoresDest.ValorDeducoesSpecified = false;//Convert 
-				valoresDest.ValorPisSpecified = false;//Convert 
-				valoresDest.ValorCofinsSpecified = false;//Convert 
-				valoresDest.ValorInssSpecified = false;//Convert 
-				valoresDest.ValorIrSpecified = false;//Convert 
-				valoresDest.ValorCsllSpecified = false;//Convert 
-				valoresDest.OutrasRetencoesSpecified = false;//Convert
-				valoresDest.ValorIssSpecified = false;//Convert 
-				valoresDest.AliquotaSpecified = false;//Convert 
-				valoresDest.DescontoIncondicionadoSpecified = false;//Convert 
-				valoresDest.DescontoCondicionadoSpecified = false;//Convert
-				servicoDest.IssRetido = servicoOrig.IssRetido;//Convert
+				valoresDest.ValorServicos = valoresOrig.ValorServicos;
+				valoresDest.ValorDeducoesSpecified = false;
+				valoresDest.ValorPisSpecified = false;
+				valoresDest.ValorCofinsSpecified = false;
+				valoresDest.ValorInssSpecified = false;
+				valoresDest.ValorIrSpecified = false;
+				valoresDest.ValorCsllSpecified = false;
+				valoresDest.OutrasRetencoesSpecified = false;
+				valoresDest.ValorIssSpecified = false;
+				valoresDest.AliquotaSpecified = false;
+				valoresDest.DescontoIncondicionadoSpecified = false;
+				valoresDest.DescontoCondicionadoSpecified = false;
+				servicoDest.IssRetido = servicoOrig.IssRetido;
 			}
 			
-			servicoDest.ResponsavelRetencaoSpecified = false;//Convert 
-			servicoDest.ItemListaServico = servicoOrig.ItemListaServico.ToString().Substring(4).Insert(2, ".");//Convert 
-			servicoDest.CodigoCnaeSpecified = servicoOrig.CodigoCnaeSpecified;//Convert 
-			servicoDest.CodigoCnae = servicoOrig.CodigoCnae;//Convert 
-			servicoDest.CodigoTributacaoMunicipio = servicoOrig.CodigoTributacaoMunicipio;//Convert 
-			servicoDest.Discriminacao = servicoOrig.Discriminacao;//Convert 
-			servicoDest.CodigoMunicipio = servicoOrig.CodigoMunicipio;//Convert 
-			servicoDest.CodigoPais = "1058";//Convert 
-			servicoDest.MunicipioIncidenciaSpecified = false;//Convert 
-			servicoDest.NumeroProcesso = null;//Convert 
+			servicoDest.ResponsavelRetencaoSpecified = false;
+			servicoDest.ItemListaServico = servicoOrig.ItemListaServico.ToString().Substring(4).Insert(2, ".");
+			servicoDest.CodigoCnaeSpecified = servicoOrig.CodigoCnaeSpecified;
+			servicoDest.CodigoCnae = servicoOrig.CodigoCnae;
+			servicoDest.CodigoTributacaoMunicipio = servicoOrig.CodigoTributacaoMunicipio;
+			servicoDest.Discriminacao = servicoOrig.Discriminacao;
+			servicoDest.CodigoMunicipio = servicoOrig.CodigoMunicipio;
+			servicoDest.CodigoPais = "1058";
+			servicoDest.MunicipioIncidenciaSpecified = false;
+			servicoDest.NumeroProcesso = null;
 			
 			if(nfseOrig.PrestadorServico != null)
 			{
-				infDest.Prestador = new nfsetipos.tcIdentificacaoPrestador();//Convert
+				infDest.Prestador = new nfsetipos.tcIdentificacaoPrestador();
 				infDest.Prestador.CpfCnpj = new nfsetipos.tcCpfCnpj();
 				nfsetipos.tcCpfCnpj prestadorCpfCnpjDest = infDest.Prestador.CpfCnpj;
 				
-				prestadorCpfCnpjDest.ItemElementName = nfsetipos.ItemChoiceType.Cnpj;//Convert
+				prestadorCpfCnpjDest.ItemElementName = nfsetipos.ItemChoiceType.Cnpj;
 				
-				infDest.Prestador.CpfCnpj = new nfsetipos.tcCpfCnpj();//Convert 
+				infDest.Prestador.CpfCnpj = new nfsetipos.tcCpfCnpj();
 				
 				infDest.Prestador.CpfCnpj.ItemElementName = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Prestador.CpfCnpj.ItemElementName == nfse_iibrasil.ItemChoiceType.Cnpj ? nfsetipos.ItemChoiceType.Cnpj : nfsetipos.ItemChoiceType.Cpf;
 				infDest.Prestador.CpfCnpj.Item = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Prestador.CpfCnpj.Item;
 				
-				infDest.Prestador.InscricaoMunicipal = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Prestador.InscricaoMunicipal;//Convert 
+				infDest.Prestador.InscricaoMunicipal = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Prestador.InscricaoMunicipal;
 			}
 			
 			if(nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico != null)
 			{
-				infDest.Tomador = new nfsetipos.tcDadosTomador();//Convert //Convert 
-				infDest.Tomador.IdentificacaoTomador = new nfsetipos.tcIdentificacaoTomador();//Convert 
-				infDest.Tomador.IdentificacaoTomador.CpfCnpj = new nfsetipos.tcCpfCnpj();//Convert 
+				infDest.Tomador = new nfsetipos.tcDadosTomador();
+				infDest.Tomador.IdentificacaoTomador = new nfsetipos.tcIdentificacaoTomador();
+				infDest.Tomador.IdentificacaoTomador.CpfCnpj = new nfsetipos.tcCpfCnpj();
 				
 				infDest.Tomador.IdentificacaoTomador.CpfCnpj.ItemElementName = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.IdentificacaoTomador.CpfCnpj.ItemElementName == nfse_iibrasil.ItemChoiceType.Cnpj ? nfsetipos.ItemChoiceType.Cnpj : nfsetipos.ItemChoiceType.Cpf;
 				
 				infDest.Tomador.IdentificacaoTomador.CpfCnpj.Item = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.IdentificacaoTomador.CpfCnpj.Item;
-				infDest.Tomador.IdentificacaoTomador.InscricaoMunicipal = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.IdentificacaoTomador.InscricaoMunicipal;//Convert 
+				infDest.Tomador.IdentificacaoTomador.InscricaoMunicipal = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.IdentificacaoTomador.InscricaoMunicipal;
 				
-				infDest.Tomador.RazaoSocial = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.RazaoSocial;//Convert 
+				infDest.Tomador.RazaoSocial = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.RazaoSocial;
 				
 				if(nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.Item != null)
 				{
 					nfse_iibrasil.tcEndereco enderecoOrig = (nfse_iibrasil.tcEndereco)nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.Item;
 					infDest.Tomador.Endereco = new nfsetipos.tcEndereco();
-					infDest.Tomador.Endereco.Endereco = enderecoOrig.Endereco;//Convert 
-					infDest.Tomador.Endereco.Numero = enderecoOrig.Numero;//Convert 
-					infDest.Tomador.Endereco.Complemento = enderecoOrig.Complemento;//Convert 
-					infDest.Tomador.Endereco.Bairro = enderecoOrig.Bairro;//Convert 
-					infDest.Tomador.Endereco.CodigoMunicipioSpecified = true;//Convert 
-					infDest.Tomador.Endereco.CodigoMunicipio = enderecoOrig.CodigoMunicipio;//Convert 
-					infDest.Tomador.Endereco.Uf = enderecoOrig.Uf.ToString();//Convert 
-					infDest.Tomador.Endereco.CodigoPaisSpecified = false;//Convert 
-					infDest.Tomador.Endereco.Cep = enderecoOrig.Cep;//Convert
+					infDest.Tomador.Endereco.Endereco = enderecoOrig.Endereco;
+					infDest.Tomador.Endereco.Numero = enderecoOrig.Numero;
+					infDest.Tomador.Endereco.Complemento = enderecoOrig.Complemento;
+					infDest.Tomador.Endereco.Bairro = enderecoOrig.Bairro;
+					infDest.Tomador.Endereco.CodigoMunicipioSpecified = true;
+					infDest.Tomador.Endereco.CodigoMunicipio = enderecoOrig.CodigoMunicipio;
+					infDest.Tomador.Endereco.Uf = enderecoOrig.Uf.ToString();
+					infDest.Tomador.Endereco.CodigoPaisSpecified = false;
+					infDest.Tomador.Endereco.Cep = enderecoOrig.Cep;
 				}
 				if(nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.TomadorServico.Contato != null)
 				{
@@ -811,16 +811,16 @@ namespace plugins
 			
 			if(nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Intermediario != null)
 			{
-				infDest.Intermediario = new nfsetipos.tcDadosIntermediario();//Convert 
-				infDest.Intermediario.IdentificacaoIntermediario = new nfsetipos.tcIdentificacaoIntermediario();//Convert 
-				infDest.Intermediario.IdentificacaoIntermediario.CpfCnpj = new nfsetipos.tcCpfCnpj();//Convert 
-				infDest.Intermediario.IdentificacaoIntermediario.CpfCnpj.ItemElementName = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Intermediario.IdentificacaoIntermediario.CpfCnpj.ItemElementName == nfse_iibrasil.ItemChoiceType.Cnpj ? nfsetipos.ItemChoiceType.Cnpj : nfsetipos.ItemChoiceType.Cpf;//Convert 
-				infDest.Intermediario.IdentificacaoIntermediario.CpfCnpj.Item = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Intermediario.IdentificacaoIntermediario.CpfCnpj.Item;//Convert 
-				infDest.Intermediario.IdentificacaoIntermediario.InscricaoMunicipal = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Intermediario.IdentificacaoIntermediario.InscricaoMunicipal;//Convert 
-				infDest.Intermediario.RazaoSocial = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Intermediario.RazaoSocial;//Convert
+				infDest.Intermediario = new nfsetipos.tcDadosIntermediario();
+				infDest.Intermediario.IdentificacaoIntermediario = new nfsetipos.tcIdentificacaoIntermediario();
+				infDest.Intermediario.IdentificacaoIntermediario.CpfCnpj = new nfsetipos.tcCpfCnpj();
+				infDest.Intermediario.IdentificacaoIntermediario.CpfCnpj.ItemElementName = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Intermediario.IdentificacaoIntermediario.CpfCnpj.ItemElementName == nfse_iibrasil.ItemChoiceType.Cnpj ? nfsetipos.ItemChoiceType.Cnpj : nfsetipos.ItemChoiceType.Cpf;
+				infDest.Intermediario.IdentificacaoIntermediario.CpfCnpj.Item = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Intermediario.IdentificacaoIntermediario.CpfCnpj.Item;
+				infDest.Intermediario.IdentificacaoIntermediario.InscricaoMunicipal = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Intermediario.IdentificacaoIntermediario.InscricaoMunicipal;
+				infDest.Intermediario.RazaoSocial = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Intermediario.RazaoSocial;
 			}
 			
-			infDest.ConstrucaoCivil = null;//Convert
+			infDest.ConstrucaoCivil = null;
 			
 			infDest.RegimeEspecialTributacaoSpecified = false;
 		}
