@@ -33,11 +33,10 @@ namespace plugins
 		
 		public static string GeraSHA512(string xmlToken)
         {
-            System.Security.Cryptography.SHA512 v = System.Security.Cryptography.SHA512.Create();
-            byte[] array = System.Text.Encoding.UTF8.GetBytes(xmlToken);
-            byte[] hashBytes = v.ComputeHash(array);
-            var result = BitConverter.ToString(hashBytes).Replace("-", String.Empty);
-            return result;
+            System.Security.Cryptography.SHA512 sha512 = System.Security.Cryptography.SHA512.Create();
+            byte[] xmlBytes = System.Text.Encoding.UTF8.GetBytes(xmlToken);
+            byte[] hashBytes = sha512.ComputeHash(xmlBytes);
+            return BitConverter.ToString(hashBytes).Replace("-", String.Empty);
         }
 		
 		public void BeltaroEnviarLoteRps(nfsetipos.BeltaroEnviarLoteRpsEnvio envio, string url, System.Security.Cryptography.X509Certificates.X509Certificate2 certificado, ref string resposta)
@@ -321,7 +320,6 @@ namespace plugins
 			System.Xml.XmlNodeList numeroRps = xml.GetElementsByTagName("NumeroRps", "*");
 			System.Xml.XmlNodeList serieRps = xml.GetElementsByTagName("SerieRps", "*");
 			System.Xml.XmlNodeList codigoVerificacao = xml.GetElementsByTagName("CodigoVerificacao", "*");
-			System.Xml.XmlNodeList IdentificacaoRps = xml.GetElementsByTagName("IdentificacaoRps", "*");
 			
 			string chaveRps = envio.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.Item+"."+envio.ConsultarNfseRpsEnvio.IdentificacaoRps.Numero+"."+envio.ConsultarNfseRpsEnvio.IdentificacaoRps.Serie;
 			string dataEmissao = System.DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
@@ -764,11 +762,6 @@ namespace plugins
 			if(nfseOrig.PrestadorServico != null)
 			{
 				infDest.Prestador = new nfsetipos.tcIdentificacaoPrestador();
-				infDest.Prestador.CpfCnpj = new nfsetipos.tcCpfCnpj();
-				nfsetipos.tcCpfCnpj prestadorCpfCnpjDest = infDest.Prestador.CpfCnpj;
-				
-				prestadorCpfCnpjDest.ItemElementName = nfsetipos.ItemChoiceType.Cnpj;
-				
 				infDest.Prestador.CpfCnpj = new nfsetipos.tcCpfCnpj();
 				
 				infDest.Prestador.CpfCnpj.ItemElementName = nfseOrig.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Prestador.CpfCnpj.ItemElementName == nfse_iibrasil.ItemChoiceType.Cnpj ? nfsetipos.ItemChoiceType.Cnpj : nfsetipos.ItemChoiceType.Cpf;
